@@ -74,8 +74,6 @@ namespace ORiN2.ManagedCaoSQL
 					try{ OnChangeItem -= delg as OnChangeItemEventHandler; } catch(Exception) {}
 				}
 			}
-			// Only the item, state and trigger handlers are detached here; OnMessage handlers stay
-			// on _eventDelg.
 			if(_stateChangeDelg != null)
 			{
 				Delegate[] delglist = _stateChangeDelg.GetInvocationList();
@@ -90,6 +88,14 @@ namespace ORiN2.ManagedCaoSQL
 				foreach(Delegate delg in delglist)
 				{
 					try{ OnTrigger -= delg as OnTriggerEventHandler; } catch(Exception) {}
+				}
+			}
+			if(_eventDelg != null)
+			{
+				Delegate[] delglist = _eventDelg.GetInvocationList();
+				foreach(Delegate delg in delglist)
+				{
+					try{ OnMessage -= delg as OnMessageEventHandler; } catch(Exception) {}
 				}
 			}
 		}

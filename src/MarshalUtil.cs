@@ -19,8 +19,9 @@ namespace ORiN2.ManagedCaoSQL
 		public static Int32 ReleaseComObject(System.Object obj)
 		{
 			// Returns the remaining reference count of the runtime callable wrapper. Zero means
-			// the wrapper has let go of the COM object.
-			Int32 ret = System.Runtime.InteropServices.Marshal.ReleaseComObject(obj);
+			// the wrapper has let go of the COM object; an object that is not a COM object holds
+			// none.
+			Int32 ret = System.Runtime.InteropServices.Marshal.IsComObject(obj) ? System.Runtime.InteropServices.Marshal.ReleaseComObject(obj) : 0;
 			return ret;
 		}
 	}
