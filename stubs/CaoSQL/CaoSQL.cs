@@ -10,6 +10,7 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
+using Microsoft.Data.Sqlite;
 
 namespace ORiN2.interop.CaoSQL
 {
@@ -29,12 +30,12 @@ namespace ORiN2.interop.CaoSQL
 				// As creating a COM class that is not registered fails (REGDB_E_CLASSNOTREG).
 				throw new COMException("CaoSQL engine is not available: CAOSQL_CONTROLLERS is not set.", unchecked((int)0x80040154));
 			}
+			CaoSQLHistory = new CaoSQLHistory(this);
 			foreach (string entry in setting.Split(','))
 			{
 				string[] parts = entry.Split(':', 2, StringSplitOptions.TrimEntries);
-				_controllers.Add(new CaoSQLController(parts[0], parts.Length > 1 ? parts[1] : "", _controllers.Count + 1));
+				_controllers.Add(new CaoSQLController(CaoSQLHistory, parts[0], parts.Length > 1 ? parts[1] : "", _controllers.Count + 1));
 			}
-			CaoSQLHistory = new CaoSQLHistory(this);
 		}
 
 		public CaoSQLHistory CaoSQLHistory { get; }
@@ -45,6 +46,11 @@ namespace ORiN2.interop.CaoSQL
 
 		internal IEnumerable<CaoSQLController> Controllers => _controllers;
 
+		/// <summary>
+		/// From Start to Stop.
+		/// </summary>
+		internal bool Running { get; private set; }
+
 		public CaoSQLController Controller(string name)
 		{
 			return _controllers.FirstOrDefault(c => c.Name == name) ?? throw new ArgumentException("Unknown controller: " + name);
@@ -52,11 +58,13 @@ namespace ORiN2.interop.CaoSQL
 
 		public void Start()
 		{
+			Running = true;
 			_controllers.ForEach(c => c.Start());
 		}
 
 		public void Stop()
 		{
+			Running = false;
 			_controllers.ForEach(c => c.Stop());
 		}
 
@@ -72,6 +80,7 @@ namespace ORiN2.interop.CaoSQL
 				throw new COMException("Command not available: " + command);
 			}
 			_terminated = true;
+			Running = false;
 			_controllers.ForEach(c => c.Terminate());
 			return null;
 		}
@@ -85,26 +94,120 @@ namespace ORiN2.interop.CaoSQL
 	}
 
 	/// <summary>
-	/// The history database of the engine.
+	/// The history database of the engine, in SQLite: each controller records into a table named
+	/// after it (Name, Value, DateTime).
 	/// </summary>
 	public class CaoSQLHistory
 	{
 		private readonly CaoSQLEngine _engine;
+		private readonly string _connectionString = Environment.GetEnvironmentVariable("CAOSQL_HISTORY");
 
 		internal CaoSQLHistory(CaoSQLEngine engine)
 		{
 			_engine = engine;
 		}
 
-		public bool Enable => false;
+		public bool Enable => _engine.Running && !string.IsNullOrEmpty(_connectionString);
 
-		public string get_ConnectionString(int index) => throw new NotSupportedException();
+		public string get_ConnectionString(int index)
+		{
+			Controller(index);
+			return _connectionString;
+		}
 
-		public string get_TableName(int index) => throw new NotSupportedException();
+		public string get_TableName(int index) => Controller(index).Name;
 
-		public int get_MaxRecord(int index) => throw new NotSupportedException();
+		/// <summary>
+		/// The number of records in the controller's table.
+		/// </summary>
+		public int get_MaxRecord(int index)
+		{
+			string table = Controller(index).Name;
+			using SqliteConnection connection = Open(table);
+			using SqliteCommand command = connection.CreateCommand();
+			command.CommandText = "SELECT COUNT(*) FROM " + Quote(table);
+			return Convert.ToInt32(command.ExecuteScalar());
+		}
 
-		public object Execute(string sql) => throw new NotSupportedException();
+		/// <summary>
+		/// Runs the caller's SQL: a query gives its rows as object[rows, columns], any other
+		/// statement the number of rows it changed.
+		/// </summary>
+		public object Execute(string sql)
+		{
+			using SqliteConnection connection = Open(null);
+			using SqliteCommand command = connection.CreateCommand();
+			command.CommandText = sql;
+			using SqliteDataReader reader = command.ExecuteReader();
+			if (reader.FieldCount == 0)
+			{
+				return reader.RecordsAffected;
+			}
+			List<object[]> rows = new List<object[]>();
+			while (reader.Read())
+			{
+				object[] row = new object[reader.FieldCount];
+				reader.GetValues(row);
+				rows.Add(row);
+			}
+			object[,] result = new object[rows.Count, reader.FieldCount];
+			for (int r = 0; r < rows.Count; r++)
+			{
+				for (int c = 0; c < reader.FieldCount; c++)
+				{
+					result[r, c] = rows[r][c];
+				}
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Inserts the item's value into the table of its controller while the history is enabled.
+		/// </summary>
+		internal void Record(string table, CaoSQLItem item)
+		{
+			if (!Enable)
+			{
+				return;
+			}
+			object value = item.Value is Array array
+				? string.Join(",", array.Cast<object>().Select(e => Convert.ToString(e, CultureInfo.InvariantCulture)))
+				: item.Value;
+			using SqliteConnection connection = Open(table);
+			using SqliteCommand command = connection.CreateCommand();
+			command.CommandText = "INSERT INTO " + Quote(table) + " (Name, Value, DateTime) VALUES ($name, $value, $dateTime)";
+			command.Parameters.AddWithValue("$name", item.Name);
+			command.Parameters.AddWithValue("$value", value ?? DBNull.Value);
+			command.Parameters.AddWithValue("$dateTime", item.DateTime);
+			command.ExecuteNonQuery();
+		}
+
+		private CaoSQLController Controller(int index)
+		{
+			return _engine.Controllers.FirstOrDefault(c => c.Index == index) ?? throw new ArgumentException("Unknown controller index: " + index);
+		}
+
+		/// <summary>
+		/// Opens the database, creating the table when it is given and not there yet.
+		/// </summary>
+		private SqliteConnection Open(string table)
+		{
+			if (string.IsNullOrEmpty(_connectionString))
+			{
+				throw new COMException("History is not available: CAOSQL_HISTORY is not set.");
+			}
+			SqliteConnection connection = new SqliteConnection(_connectionString);
+			connection.Open();
+			if (table != null)
+			{
+				using SqliteCommand command = connection.CreateCommand();
+				command.CommandText = "CREATE TABLE IF NOT EXISTS " + Quote(table) + " (Name TEXT, Value, DateTime TEXT)";
+				command.ExecuteNonQuery();
+			}
+			return connection;
+		}
+
+		private static string Quote(string table) => "\"" + table.Replace("\"", "\"\"") + "\"";
 	}
 
 	/// <summary>
@@ -120,8 +223,9 @@ namespace ORiN2.interop.CaoSQL
 		private int _messages;
 		private object _tag;
 
-		internal CaoSQLController(string name, string description, int index)
+		internal CaoSQLController(CaoSQLHistory history, string name, string description, int index)
 		{
+			History = history;
 			Name = name;
 			Description = description;
 			Index = index;
@@ -132,6 +236,8 @@ namespace ORiN2.interop.CaoSQL
 		public string Description { get; }
 
 		public int Index { get; }
+
+		internal CaoSQLHistory History { get; }
 
 		public int Count => _items.Count;
 
@@ -379,6 +485,10 @@ namespace ORiN2.interop.CaoSQL
 			_value = value;
 			State = 0;
 			Snapshot();
+			if (_useHistory)
+			{
+				_controller.History.Record(_controller.Name, this);
+			}
 			if (_raiseOnChange && changed)
 			{
 				_controller.RaiseChangeItem(this);
