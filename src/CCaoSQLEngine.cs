@@ -95,10 +95,6 @@ namespace ORiN2.ManagedCaoSQL
 					return;
 				}
 
-				// Set before the attempts, so a thrown creation failure still leaves it true, and
-				// later calls return at once.
-				_initialized = true;
-
 				// Up to three attempts, 100 ms apart. The worst case is two sleeps, about 200 ms,
 				// before the last exception is rethrown.
 				int retryCount = 0;
@@ -140,6 +136,7 @@ namespace ORiN2.ManagedCaoSQL
 				}
 
 				InitializeControllerList();
+				_initialized = true;
 			}
 		}
 		private void InitializeControllerList()

@@ -28,9 +28,10 @@ namespace ORiN2.ManagedCaoSQL.Tests
 			Environment.SetEnvironmentVariable("CAOSQL_CONTROLLERS", null);
 			LineListener listener = new LineListener();
 			Trace.Listeners.Add(listener);
+			using CCaoSQLEngine failed = new CCaoSQLEngine();
 			try
 			{
-				Assert.Throws<COMException>(() => new CCaoSQLEngine().Initialize());
+				Assert.Throws<COMException>(() => failed.Initialize());
 			}
 			finally
 			{
@@ -38,6 +39,10 @@ namespace ORiN2.ManagedCaoSQL.Tests
 			}
 			Assert.Equal(3, listener.Lines.Count(l => l == "ManagedCaoSQL : CaoSQLEngine create failed."));
 			Assert.Equal(2, listener.Lines.Count(l => l == "ManagedCaoSQL : Retry CaoSQLEngine create."));
+
+			Environment.SetEnvironmentVariable("CAOSQL_CONTROLLERS", "RC8,PLC1");
+			failed.Initialize();
+			Assert.Equal(2, failed.Count);
 		}
 
 		[Fact]

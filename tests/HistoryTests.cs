@@ -42,6 +42,7 @@ namespace ORiN2.ManagedCaoSQL.Tests
 				Assert.Equal(2.5m, Convert.ToDecimal(rows[0, 1], CultureInfo.InvariantCulture));
 				Assert.Equal("1,2", rows[1, 1]);
 				Assert.Equal(level.DateTime.Date, Convert.ToDateTime(rows[1, 2], CultureInfo.InvariantCulture).Date);
+				Assert.Equal(1L, ((object[,])history.Execute("SELECT COUNT(*) FROM PLC1 WHERE Value < 3"))[0, 0]);
 
 				Assert.Equal(2, history.Execute("DELETE FROM PLC1"));
 				Assert.ThrowsAny<DbException>(() => history.Execute("SELECT FROM"));

@@ -201,7 +201,7 @@ namespace ORiN2.interop.CaoSQL
 			if (table != null)
 			{
 				using SqliteCommand command = connection.CreateCommand();
-				command.CommandText = "CREATE TABLE IF NOT EXISTS " + Quote(table) + " (Name TEXT, Value, DateTime TEXT)";
+				command.CommandText = "CREATE TABLE IF NOT EXISTS " + Quote(table) + " (Name TEXT, Value NUMERIC, DateTime TEXT)";
 				command.ExecuteNonQuery();
 			}
 			return connection;
