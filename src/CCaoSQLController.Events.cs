@@ -39,8 +39,8 @@ namespace ORiN2.ManagedCaoSQL
 		/// </summary>
 		public event OnMessageEventHandler OnMessage
 		{
-			add { AddHandler(ref _eventDelg, value, () => _controller.OnMessage += _controller_OnMessage); }
-			remove { RemoveHandler(ref _eventDelg, value, () => _controller.OnMessage -= _controller_OnMessage); }
+			add { AddHandler(ref _messageDelg, value, () => _controller.OnMessage += _controller_OnMessage); }
+			remove { RemoveHandler(ref _messageDelg, value, () => _controller.OnMessage -= _controller_OnMessage); }
 		}
 
 		/// <summary>

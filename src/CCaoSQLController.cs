@@ -13,7 +13,7 @@ namespace ORiN2.ManagedCaoSQL
 		private OnChangeItemEventHandler			_changeItemDelg		= null;		///< OnChangeItem イベントデリゲートインスタンス
 		private OnChangeStateEventHandler			_stateChangeDelg	= null;		///< OnChangeState イベントデリゲートインスタンス
 		private OnTriggerEventHandler				_triggerDelg		= null;		///< OnTrigger イベントデリゲートインスタンス
-		private OnMessageEventHandler				_eventDelg			= null;		///< OnMessage イベントデリゲートインスタンス
+		private OnMessageEventHandler				_messageDelg		= null;		///< OnMessage イベントデリゲートインスタンス
 		
 		private CCaoSQLObjectList<CCaoSQLItem>                _itemList		= new CCaoSQLObjectList<CCaoSQLItem>();		///< アイテムリスト
 		private Dictionary<string, CCaoSQLItem>     _itemNameMap	= new Dictionary<string, CCaoSQLItem>();	///< アイテム名連想リスト
@@ -28,10 +28,6 @@ namespace ORiN2.ManagedCaoSQL
 		internal CCaoSQLController(ORiN2.interop.CaoSQL.CaoSQLController controller)
 		{
 			_controller = controller;
-
-			// The result is discarded; the loop below reads ItemNames again, which converts the
-			// COM array a second time.
-			CCaoSQLUtil.ToStringArray(_controller.ItemNames);
 
 			CCaoSQLItem item;
 			foreach(string itemName in this.ItemNames)
@@ -90,9 +86,9 @@ namespace ORiN2.ManagedCaoSQL
 					try{ OnTrigger -= delg as OnTriggerEventHandler; } catch(Exception) {}
 				}
 			}
-			if(_eventDelg != null)
+			if(_messageDelg != null)
 			{
-				Delegate[] delglist = _eventDelg.GetInvocationList();
+				Delegate[] delglist = _messageDelg.GetInvocationList();
 				foreach(Delegate delg in delglist)
 				{
 					try{ OnMessage -= delg as OnMessageEventHandler; } catch(Exception) {}
@@ -162,14 +158,14 @@ namespace ORiN2.ManagedCaoSQL
 			{
 				// A new list is returned, so callers can change it without touching the maps or
 				// _itemList.
-				List<CCaoSQLItem> itemNames = new List<CCaoSQLItem>();
+				List<CCaoSQLItem> items = new List<CCaoSQLItem>();
 
 				foreach(CCaoSQLItem obj in _itemList)
 				{
-					itemNames.Add(obj);
+					items.Add(obj);
 				}
 				
-				return itemNames;
+				return items;
 			}
 		}
 		#endregion
@@ -503,7 +499,7 @@ namespace ORiN2.ManagedCaoSQL
 		private void _controller_OnMessage(global::ORiN2.interop.CaoSQL.ICaoSQLMessage pMsg)
 		{
 			// OnMessageイベントであることを判断
-			if(_eventDelg != null)
+			if(_messageDelg != null)
 			{
 				// メッセージ生成
 				OnMessageEventArgs args = new OnMessageEventArgs(new CCaoMessage(pMsg));
@@ -513,11 +509,7 @@ namespace ORiN2.ManagedCaoSQL
 				try
 				{
 					// OnMessageイベント処理を実行
-					_eventDelg(this, args);
-				}
-				catch
-				{
-					throw;
+					_messageDelg(this, args);
 				}
 				finally
 				{
