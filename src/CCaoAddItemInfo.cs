@@ -49,7 +49,7 @@ namespace ORiN2.ManagedCaoSQL
 		private int _chatteringValue;
 		private bool _maskingEnabled;
 		private int _maskingValue;
-		private bool _bCDConversionEnabled;
+		private bool _bcdConversionEnabled;
 		private int _calculationOperator1;
 		private String _calculationValue1;
 		private bool _convertWriteDataTypeEnabled;
@@ -285,8 +285,8 @@ namespace ORiN2.ManagedCaoSQL
 		//-----------------------------------------------------------------------------
 		public bool BCDConversionEnabled
 		{
-			get { return this._bCDConversionEnabled; }
-			set { this._bCDConversionEnabled = value; }
+			get { return this._bcdConversionEnabled; }
+			set { this._bcdConversionEnabled = value; }
 		}
 		//-----------------------------------------------------------------------------
 		/// <value>データタイプ : Operator</value>
@@ -436,7 +436,7 @@ namespace ORiN2.ManagedCaoSQL
 				this._chatteringValue,
 				this._maskingEnabled,
 				this._maskingValue,
-				this._bCDConversionEnabled,
+				this._bcdConversionEnabled,
 				this._calculationOperator1,
 				this._calculationValue1,
 				this._convertReadDataTypeEnabled,

@@ -72,7 +72,7 @@ namespace ORiN2.ManagedCaoSQL
 			}
 			else
 			{
-				bool isGenericList = false;
+				bool isList = false;
 				// 既定の設定(object[] に全置換).
 				Type listItemType = typeof(object);
 				int listCount = 0;
@@ -87,7 +87,7 @@ namespace ORiN2.ManagedCaoSQL
 					{
 						// The loop continues, so a generic IList<> found later overrides the
 						// object element type.
-						isGenericList = true;
+						isList = true;
 						listCount = ((System.Collections.IList)obj).Count;
 						itemGetter = interfaceType.GetProperty("Item", typeof(Object));
 					}
@@ -96,7 +96,7 @@ namespace ORiN2.ManagedCaoSQL
 					else if (interfaceType.IsGenericType
 						&& interfaceType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.IList<>))
 					{
-						isGenericList = true;
+						isList = true;
 						listItemType = interfaceType.GetGenericArguments()[0];
 						itemGetter = interfaceType.GetProperty("Item", listItemType);
 						isGenerics = true;
@@ -119,7 +119,7 @@ namespace ORiN2.ManagedCaoSQL
 						}
 					}
 				}
-				if (isGenericList)
+				if (isList)
 				{
 					// For example, List<decimal> {1m, 2m} becomes decimal[2] and then
 					// CurrencyWrapper[2]. An ArrayList becomes object[] with each element
