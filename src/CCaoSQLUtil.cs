@@ -21,8 +21,7 @@ namespace ORiN2.ManagedCaoSQL
 			}
 			else
 			{
-				string[] ret = { Convert.ToString(obj) };
-				return ret;
+				return new string[] { Convert.ToString(obj) };
 			}
 		}
 

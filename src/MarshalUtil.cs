@@ -21,8 +21,7 @@ namespace ORiN2.ManagedCaoSQL
 			// Returns the remaining reference count of the runtime callable wrapper. Zero means
 			// the wrapper has let go of the COM object; an object that is not a COM object holds
 			// none.
-			Int32 ret = System.Runtime.InteropServices.Marshal.IsComObject(obj) ? System.Runtime.InteropServices.Marshal.ReleaseComObject(obj) : 0;
-			return ret;
+			return System.Runtime.InteropServices.Marshal.IsComObject(obj) ? System.Runtime.InteropServices.Marshal.ReleaseComObject(obj) : 0;
 		}
 	}
 }
